@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DestroySelf : MonoBehaviour
+{
+    float wait = 2f;
+    void Start()
+    {
+        Destroy(gameObject, wait);
+    }
+}
