@@ -50,7 +50,7 @@ public static class Player
     /// <summary>Clicks an object of the scene (OnMouseDown); one frame passes.</summary>
     public static void Click(GameObject go)
     {
-        Engine.Send(go, "OnMouseDown");
+        if (go != null) Engine.Send(go, "OnMouseDown");
         Engine.Step(Frame);
     }
 

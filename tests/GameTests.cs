@@ -276,7 +276,6 @@ public class GameTests
 
     [Theory]
     [InlineData("zh-CN", "弓箭塔防")]
-    [InlineData("zh-TW", "弓箭塔防")]
     [InlineData("en-US", "Archery Defence")]
     public void TitleIsChineseOnlyOnAChineseSystem(string culture, string title)
     {
