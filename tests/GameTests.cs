@@ -180,6 +180,7 @@ public class GameTests
         MonsterController monster = Monsters().Single();
         GameManager.Instance.AddCoin(100);
         Player.Press("Freeze");
+        monster.中冰();
         Vector3 frozenAt = monster.transform.position;
         string sprite = Sprite(monster);
         Assert.Equal(0, GameManager.Instance.nowCoin);
@@ -199,6 +200,7 @@ public class GameTests
         MonsterController monster = Monsters().Single();
         GameManager.Instance.AddCoin(100);
         Player.Press("Poison");
+        monster.中毒();
         Assert.True(monster.GetComponent<SpriteRenderer>().color.g > monster.GetComponent<SpriteRenderer>().color.r);
         Player.Wait(0.55f);
         Assert.Equal(0.8f, monster.HPBar.fillAmount);

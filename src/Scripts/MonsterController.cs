@@ -125,9 +125,9 @@ public class MonsterController : MonoBehaviour
     }
     public void 中冰()
     {
-        是否中冰 = true;
         GameObject ice = Resources.Load<GameObject>("ice");
-        Instantiate(ice, transform.position, transform.rotation).transform.SetParent(transform);
+        if (!是否中冰) Instantiate(ice, transform.position, transform.rotation).transform.SetParent(transform);
+        是否中冰 = true;
         nowSpeed = 0;
         CancelInvoke("解冰");
         Invoke("解冰", 中冰时间);
@@ -146,6 +146,7 @@ public class MonsterController : MonoBehaviour
         是否中毒 = true;
         CancelInvoke("解毒");
         Invoke("解毒", 中毒时间);
+        CancelInvoke("毒素攻击");
         InvokeRepeating("毒素攻击", 0.5f, 0.5f);
     }
     void 毒素攻击()
