@@ -151,7 +151,7 @@ public class MonsterController : MonoBehaviour
     }
     void 毒素攻击()
     {
-        nowHP -= 20;
+        nowHP -= 毒素攻击力;
         HPBar.fillAmount = (float)nowHP / (float)maxHP;
         if (nowHP <= 0)
         {
