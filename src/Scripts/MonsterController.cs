@@ -111,7 +111,7 @@ public class MonsterController : MonoBehaviour
         hurt = true;
         CancelInvoke("hurtRelease");
         Invoke("hurtRelease", 2);
-        HPBar.fillAmount = (float)nowHP / (float)maxHP;
+        HPBar.fillAmount = (float)nowHP / maxHP;
     }
 
     void Die()
@@ -152,7 +152,7 @@ public class MonsterController : MonoBehaviour
     void 毒素攻击()
     {
         nowHP -= 毒素攻击力;
-        HPBar.fillAmount = (float)nowHP / (float)maxHP;
+        HPBar.fillAmount = (float)nowHP / maxHP;
         if (nowHP <= 0)
         {
             Die();

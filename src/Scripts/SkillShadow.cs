@@ -25,7 +25,7 @@ public class SkillShadow : MonoBehaviour
     {
         while (true)
         {
-            shadow.fillAmount -= (float)1.0f / (float)等待时间 / 10;
+            shadow.fillAmount -= 1.0f / 等待时间 / 10;
             if (shadow.fillAmount <= 0)
             {
                 gameObject.SetActive(false);

@@ -55,7 +55,7 @@ public class WallController : MonoBehaviour
     {
         nowHP = maxHP - minusHP;
         coinText.text = upgradeCoin.ToString();
-        HPbar.fillAmount = (float)nowHP / (float)maxHP;
+        HPbar.fillAmount = (float)nowHP / maxHP;
 
     }
     public void Attacked(int damage)
@@ -71,7 +71,7 @@ public class WallController : MonoBehaviour
         }
         else
         {
-            HPbar.fillAmount = (float)nowHP / (float)maxHP;
+            HPbar.fillAmount = (float)nowHP / maxHP;
         }
     }
 
