@@ -119,7 +119,7 @@ public class BowController : MonoBehaviour
                 GameObject target = 最近目标Monster();
                 if (target != null)
                 {
-                    GameObject hint = Instantiate(Resources.Load<GameObject>("fingerHint"), target.transform);
+                    Instantiate(Resources.Load<GameObject>("fingerHint"), target.transform);
 
                 }
             }
