@@ -131,17 +131,17 @@ public class BowController : MonoBehaviour
     {
         MonsterController[] allMonster = MonsterSpawner.Instance.GetComponentsInChildren<MonsterController>();
         float attackBoundaryY = 开始攻击坐标y;
-        GameObject retureGO = null;
+        GameObject returnGO = null;
         for (int i = 0; i < allMonster.Length; i++)
         {
             if (allMonster[i].transform.position.y < attackBoundaryY)
             {
                 attackBoundaryY = allMonster[i].transform.position.y;
-                retureGO = allMonster[i].gameObject;
+                returnGO = allMonster[i].gameObject;
 
             }
         }
-        return retureGO;
+        return returnGO;
     }
 
     public void Upgrade()

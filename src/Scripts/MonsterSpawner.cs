@@ -56,20 +56,20 @@ public class MonsterSpawner : MonoBehaviour
                 for (int createCol = 0; createCol < 5; createCol++)
                 {
 
-                    int maxMosterId = 4;
+                    int maxMonsterId = 4;
                     if (i > 3)
                     {
-                        maxMosterId = 5;
+                        maxMonsterId = 5;
                     }
                     if (i > 7)
                     {
-                        maxMosterId = 6;
+                        maxMonsterId = 6;
                     }
                     if (i > 11)
                     {
-                        maxMosterId = 7;
+                        maxMonsterId = 7;
                     }
-                    int randomid = Random.Range(0, maxMosterId);
+                    int randomid = Random.Range(0, maxMonsterId);
                     Monster mData = monsterDataList.Find(x => x.id == randomid);
                     string monsterName = mData.name;
                     GameObject monster = Instantiate(Resources.Load<GameObject>(monsterName), spawners[createCol].position,
