@@ -44,26 +44,26 @@ public class ArrowDataList
             string dataAsJson = reader.ReadToEnd();
             reader.Close();
             // Pass the json to JsonUtility, and tell it to create an ArrowDataList object from it
-            ArrowDataList ld = JsonUtility.FromJson<ArrowDataList>(dataAsJson);
-            return ld.list;
+            ArrowDataList adl = JsonUtility.FromJson<ArrowDataList>(dataAsJson);
+            return adl.list;
         }
         else
         {
-            string LevelData = Resources.Load<TextAsset>("Json/ArrowData").text;
+            string dataAsJson = Resources.Load<TextAsset>("Json/ArrowData").text;
             StreamWriter writer = new StreamWriter(Application.persistentDataPath + "/ArrowData.json");
-            writer.Write(LevelData);
+            writer.Write(dataAsJson);
             writer.Close();
 
-            ArrowDataList ld = JsonUtility.FromJson<ArrowDataList>(LevelData);
-            return ld.list;
+            ArrowDataList adl = JsonUtility.FromJson<ArrowDataList>(dataAsJson);
+            return adl.list;
 
 
         }
     }
     public static void SaveToPersistent(List<ArrowData> l)
     {
-        ArrowDataList ld = new ArrowDataList(l);
-        string dataAsJson = JsonUtility.ToJson(ld);
+        ArrowDataList adl = new ArrowDataList(l);
+        string dataAsJson = JsonUtility.ToJson(adl);
         StreamWriter writer = new StreamWriter(Application.persistentDataPath + "/ArrowData.json");
         writer.Write(dataAsJson);
         writer.Close();
@@ -116,12 +116,12 @@ public class LevelDataList
         }
         else
         {
-            string LevelData = Resources.Load<TextAsset>("Json/LevelData").text;
+            string dataAsJson = Resources.Load<TextAsset>("Json/LevelData").text;
             StreamWriter writer = new StreamWriter(Application.persistentDataPath + "/LevelData.json");
-            writer.Write(LevelData);
+            writer.Write(dataAsJson);
             writer.Close();
 
-            LevelDataList ld = JsonUtility.FromJson<LevelDataList>(LevelData);
+            LevelDataList ld = JsonUtility.FromJson<LevelDataList>(dataAsJson);
             return ld.list;
 
 
@@ -185,12 +185,12 @@ public class MonsterList
         }
         else
         {
-            string LevelData = Resources.Load<TextAsset>("Json/Monster").text;
+            string dataAsJson = Resources.Load<TextAsset>("Json/Monster").text;
             StreamWriter writer = new StreamWriter(Application.persistentDataPath + "/Monster.json");
-            writer.Write(LevelData);
+            writer.Write(dataAsJson);
             writer.Close();
 
-            MonsterList ml = JsonUtility.FromJson<MonsterList>(LevelData);
+            MonsterList ml = JsonUtility.FromJson<MonsterList>(dataAsJson);
             return ml.list;
 
 
@@ -245,18 +245,18 @@ public class WallList
             string dataAsJson = reader.ReadToEnd();
             reader.Close();
             // Pass the json to JsonUtility, and tell it to create a WallList object from it
-            WallList ld = JsonUtility.FromJson<WallList>(dataAsJson);
-            return ld.list;
+            WallList wl = JsonUtility.FromJson<WallList>(dataAsJson);
+            return wl.list;
         }
         else
         {
-            string LevelData = Resources.Load<TextAsset>("Json/Wall").text;
+            string dataAsJson = Resources.Load<TextAsset>("Json/Wall").text;
             StreamWriter writer = new StreamWriter(Application.persistentDataPath + "/Wall.json");
-            writer.Write(LevelData);
+            writer.Write(dataAsJson);
             writer.Close();
 
-            WallList ld = JsonUtility.FromJson<WallList>(LevelData);
-            return ld.list;
+            WallList wl = JsonUtility.FromJson<WallList>(dataAsJson);
+            return wl.list;
 
 
         }
