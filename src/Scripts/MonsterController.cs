@@ -6,7 +6,7 @@ public class MonsterController : MonoBehaviour
 {
     public int maxHP = 100;
     public GameObject dieFX;
-    public UnityEngine.UI.Image HPBar;
+    public Image HPBar;
     private int nowHP;
 
     #region 动画部分
